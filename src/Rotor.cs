@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class Rotor : MonoBehaviour
+{
+    // Update is called once per frame
+    void Update()
+    {
+        // 360 * 3 is 1080 degrees per second, so three full turns each second at any frame rate.
+        float yz = 360 * 3;
+        yz *= Time.deltaTime;
+        transform.Rotate(new Vector3(0, 0, yz));
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Survival.Core;
+
+namespace Survival
+{
+    public class TaskManager : MonoBehaviour
+    {
+        private static TaskManager instance;
+        public static TaskManager Instance { get { return instance; } }
+
+        public List<Task> taskList;
+
+        private void Awake()
+        {
+            instance = this;
+        }
+
+        /// <summary>
+        /// None is never counted, so actions tagged None never advance a quest.
+        /// </summary>
+        public void SendTask(QuestAction a, float b)
+        {
+            if (a != QuestAction.None)
+            {
+                for (int i = 0; i < taskList.Count; i++)
+                {
+                    taskList[i].SetTaskValue(a, b);
+                }
+            }
+        }
+
+        /// <summary>Возвращает кол-во Ежедневных заданий</summary>
+        public int GetCountDaily()
+        {
+            // Daily and ordinary quests share one list; the dailyTask flag is the only thing that
+            // separates them.
+            int a = 0;
+            for (int i = 0; i < taskList.Count; i++)
+            {
+                if (taskList[i].dailyTask)
+                {
+                    a++;
+                }
+            }
+            return a;
+        }
+
+        /// <summary>Возвращает кол-во обычных заданий</summary>
+        public int GetCountNotDaily()
+        {
+            int a = 0;
+            for (int i = 0; i < taskList.Count; i++)
+            {
+                if (!taskList[i].dailyTask)
+                {
+                    a++;
+                }
+            }
+            return a;
+        }
+    }
+
+    [Serializable]
+    public class Tasks
+    {
+        public QuestAction taskType;
+        public float current_value;
+        public float needed_value;
+        public bool isCompleted;
+    }
+}

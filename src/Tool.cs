@@ -1,0 +1,13 @@
+using UnityEngine;
+using Survival.Core;
+
+namespace Survival
+{
+    /// <summary>
+    /// Uses the default Weapons behavior only.
+    /// </summary>
+    public class Tool : Weapons, IWeapon
+    {
+        
+    }
+}
