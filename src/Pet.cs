@@ -73,7 +73,7 @@ namespace Survival
                 distCalcCd = 1f;
                 distToPlayer = Vector3.Distance(player.transform.position, this.transform.position);
             }
-            if (state == MobState.ToPlayer)
+            if (state == MobState.Idle)
             {
                 Move();
             }

@@ -334,8 +334,8 @@ namespace Survival
                 GUIManager.Instance.BarsRefresh();
                 damageCD = .75f;
 
-                // Only Skull damage flashes the screen and plays a hurt sound.
-                if (type == TipType.Skull)
+                // Only mob hits (Mobs) flash the screen and play a hurt sound; hunger does not.
+                if (type == TipType.Mobs)
                 {
                     GUIManager.Instance.DamageImage();
                     int n = Random.Range(0, 2);

@@ -19,11 +19,11 @@ namespace Survival
         }
 
         /// <summary>
-        /// None is never counted, so actions tagged None never advance a quest.
+        /// Null is never counted, so actions tagged Null never advance a quest.
         /// </summary>
         public void SendTask(QuestAction a, float b)
         {
-            if (a != QuestAction.None)
+            if (a != QuestAction.Null)
             {
                 for (int i = 0; i < taskList.Count; i++)
                 {

@@ -320,7 +320,8 @@ namespace Survival.Core
         PLANT_MELON,
         PLANT_POTATO,
         OTHER_BOAT,
-        BUILD_CHEST
+        BUILD_CHEST,
+        None
     }
 
     #endregion
