@@ -25,7 +25,7 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", x, y);
+        public override string ToString() => "(" + Mathf.Show(x) + ", " + Mathf.Show(y) + ")";
     }
 
     [Serializable]
@@ -65,7 +65,7 @@ namespace UnityEngine
         }
         public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
+        public override string ToString() => "(" + Mathf.Show(x) + ", " + Mathf.Show(y) + ", " + Mathf.Show(z) + ")";
     }
 
     [Serializable]
@@ -141,7 +141,7 @@ namespace UnityEngine
         {
             float d = (float)(rad * 180.0 / Math.PI) % 360f;
             if (d < 0) d += 360f;
-            return d >= 359.9999f ? 0 : d;
+            return d >= 359.9999f || d == 0 ? 0 : d;
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
@@ -150,7 +150,8 @@ namespace UnityEngine
             if (forward.sqrMagnitude < 1e-12f) return identity;
             Vector3 f = forward.normalized;
             Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-12f) r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? Vector3.right : Vector3.forward, f);
+            if (r.sqrMagnitude < 1e-12f) r = Vector3.Cross(new Vector3(0, 0, f.y < 0 ? 1 : -1), f);
+            if (r.sqrMagnitude < 1e-12f) r = Vector3.right;
             r = r.normalized;
             Vector3 u = Vector3.Cross(f, r);
             float m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z;
@@ -204,6 +205,7 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        internal static string Show(float f) => (Math.Abs(f) < 0.005f ? 0f : f).ToString("0.##", CultureInfo.InvariantCulture);
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
     }
 

@@ -54,7 +54,7 @@ namespace UnityEngine
             {
                 if (dataPath == null)
                 {
-                    string root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    string root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
                     dataPath = Path.Combine(string.IsNullOrEmpty(root) ? Path.GetTempPath() : root, "SurvivalGame");
                 }
                 Directory.CreateDirectory(dataPath);
