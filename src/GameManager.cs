@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Survival.Core;
@@ -122,7 +123,7 @@ namespace Survival
             for (int i = 0; i < data.mobs.Count; i++)
             {
                 GameObject mob = Instantiate(MobManager.Instance.GetMobInfo(data.mobs[i].mobType).prefab, data.mobs[i].position, data.mobs[i].rotation);
-                mob.GetComponent<IMob>().SetData(data.mobs[i]);
+                StartCoroutine(ISetMobData(mob.GetComponent<IMob>(), data.mobs[i]));
             }
 
             // Pet.SetData adds each pet to player.pets.
@@ -131,6 +132,16 @@ namespace Survival
                 GameObject pet = Instantiate(PetManager.Instance.GetPetPrefab(data.pets[i].petType), data.pets[i].position, data.pets[i].rotation);
                 pet.GetComponent<Pet>().SetData(data.pets[i]);
             }
+        }
+
+        /// <summary>
+        /// A mob's own Start (next frame) calls Init, which resets its hp, so the saved data is
+        /// applied once that has run.
+        /// </summary>
+        IEnumerator ISetMobData(IMob mob, MobData data)
+        {
+            yield return null;
+            mob.SetData(data);
         }
 
         /// <summary>
