@@ -1302,6 +1302,7 @@ namespace Survival
 			}
 			while(crf_rew_timer > 0);
 			crf_rew_count++;
+			crf_rew_timer = 60;
 			DisplayCraftInformation();
 			// The flag is cleared before the check below, so the chained restart is not blocked by
 			// its own flag.
