@@ -64,10 +64,8 @@ public static class GameScene
         art = new Dictionary<string, Sprite>();
         prefabs = new GameObject("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        Physics.IgnoreLayerCollision(2, 2);
-        Physics.IgnoreLayerCollision(2, 4);
-        Physics.IgnoreLayerCollision(2, 10);
-        Physics.IgnoreLayerCollision(2, 13);
+        // Mob wake-up triggers (layer 2) meet only the player's layer (8), as a layer collision matrix would set.
+        for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(2, layer, layer != 8);
         RenderSettings.fogEndDistance = 250;
         RenderSettings.fogColor = new Color32(200, 235, 240, 255);
 
@@ -296,7 +294,7 @@ public static class GameScene
         go.AddComponent<Rigidbody>();
         m.anim = go.AddComponent<Animator>();
         m.coll = Box(Tagged(Obj("Body", go.transform, Vector3.zero), "Mob", 13), new Vector3(0, 1, 0), new Vector3(1, 2, 1.5f));
-        Box(Tagged(Obj("Trigger", go.transform, Vector3.zero, typeof(MobTrigger)), "Untagged", 2), new Vector3(0, 1, 0), new Vector3(20, 6, 20), true);
+        Box(Tagged(Obj("Trigger", go.transform, Vector3.zero, typeof(MobTrigger)), "Untagged", 2), new Vector3(0, 1, 0), new Vector3(44, 6, 44), true);
         m.mobType = kind;
         m.maxHp = 100;
         m.walkSped = 2;
