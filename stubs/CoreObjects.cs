@@ -32,10 +32,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, true, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, true, position, rotation); }
 
-        public static void Destroy(Object obj, float t = 0)
+        public static void Destroy(Object obj)
         {
-            if (obj is null || obj.destroyed) return;
-            if (t > 0) Engine.DestroyLater(obj, t); else Engine.DestroyNow(obj);
+            if (!(obj is null)) Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -186,8 +185,6 @@ namespace UnityEngine
                 else if (!value && enableCalled) { enableCalled = false; Engine.Send(this, "OnDisable"); }
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledFlag && !destroyed && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -237,10 +234,8 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
         public Transform root { get { return parent == null ? this : parent.root; } }
@@ -275,8 +270,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRot) * ((parent == null ? p : parent.InverseTransformPoint(p)) - localPos);
             return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
         }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }

@@ -93,8 +93,6 @@ namespace UnityEngine
             Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static void SetInt(string key, int value) { Data[key] = JsonSerializer.SerializeToElement(value); Save(); }
         public static void SetString(string key, string value) { Data[key] = JsonSerializer.SerializeToElement(value); Save(); }
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {
             var d = Data;
@@ -247,7 +245,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.RemoveAll(t => t == name);
     }
 
     public class Animation : Behaviour
