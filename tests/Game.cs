@@ -37,6 +37,8 @@ namespace Survival.Tests
 
         public static Player Player { get { return GameManager.Instance.player; } }
 
+        public static Core.ItemType Held { get { return WeaponManager.Instance.current_weapon.GetItemType(); } }
+
         public static int Count(Core.ItemType type) { return Inventory.Instance.ItemCount(type); }
 
         public static IEnumerable<string> Errors { get { return Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")); } }

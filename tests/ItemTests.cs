@@ -11,7 +11,6 @@ namespace Survival.Tests
         static Inventory Inv { get { return Inventory.Instance; } }
         static GUIManager Gui { get { return GUIManager.Instance; } }
         static WeaponManager Wm { get { return WeaponManager.Instance; } }
-        static ItemType Held { get { return Wm.current_weapon.GetItemType(); } }
 
         static void Equip(ItemType tool, int count = 1)
         {
@@ -63,12 +62,12 @@ namespace Survival.Tests
             Assert.Equal(0, Game.Count(ItemType.FOOD_MEDKIT));
             Gui.B_cell(1);
             Gui.B_use();
-            Assert.Equal(ItemType.TOOL_AXE_STONE, Held);
+            Assert.Equal(ItemType.TOOL_AXE_STONE, Game.Held);
             Assert.False(Gui.inv_canvas.enabled);
             Gui.B_Inventory();
             Gui.B_cell(1);
             Gui.B_delete();
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.Equal(0, Game.Count(ItemType.TOOL_AXE_STONE));
             Assert.Empty(Game.Errors);
         }
@@ -104,10 +103,10 @@ namespace Survival.Tests
             Game.Player.AttackOn();
             Game.Wait(1);
             Assert.Equal(0.96f, Gui.tool_hp_feel.fillAmount, 3);
-            Assert.Equal(ItemType.TOOL_AXE_STONE, Held);
+            Assert.Equal(ItemType.TOOL_AXE_STONE, Game.Held);
             Game.Wait(14);
             Game.Player.AttackOff();
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.Equal(0, Game.Count(ItemType.TOOL_AXE_STONE));
             Assert.False(Gui.tool_hp_bg.gameObject.activeSelf);
             Assert.Empty(Game.Errors);
@@ -123,10 +122,10 @@ namespace Survival.Tests
             Inv.DamageToItem(ItemType.TOOL_AXE_STONE);
             Assert.Equal(1, Game.Count(ItemType.TOOL_AXE_STONE));
             Assert.Equal(1f, Inv.GetItemHp(ItemType.TOOL_AXE_STONE));
-            Assert.Equal(ItemType.TOOL_AXE_STONE, Held);
+            Assert.Equal(ItemType.TOOL_AXE_STONE, Game.Held);
             for (int i = 0; i < 25; i++) Inv.DamageToItem(ItemType.TOOL_AXE_STONE);
             Assert.Equal(0, Game.Count(ItemType.TOOL_AXE_STONE));
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.False(Inv.DamageToItem(ItemType.TOOL_AXE_STONE));
         }
 
@@ -168,7 +167,7 @@ namespace Survival.Tests
             Game.Wait(0.6f);
             Assert.Equal(0.8f, wolf.GetHp(), 3);
             Attack(0.1f);
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.False(Gui.aim.gameObject.activeSelf);
             Assert.Empty(Game.Errors);
         }
@@ -187,10 +186,10 @@ namespace Survival.Tests
             Torch torch = Game.Find<Torch>();
             torch.ToPlace();
             Assert.Equal(1, Game.Count(ItemType.TOOL_TORCH));
-            Assert.Equal(ItemType.TOOL_TORCH, Held);
+            Assert.Equal(ItemType.TOOL_TORCH, Game.Held);
             torch.ToPlace();
             Assert.Equal(0, Game.Count(ItemType.TOOL_TORCH));
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.Equal(2, Placed("TOOL_TORCH"));
             Assert.Empty(Game.Errors);
         }
@@ -230,7 +229,7 @@ namespace Survival.Tests
             Gui.B_cell(1);
             Gui.B_use();
             Assert.False(Gui.inv_canvas.enabled);
-            Assert.Equal(ItemType.TOOL_HUMMER, Held);
+            Assert.Equal(ItemType.TOOL_HUMMER, Game.Held);
             Assert.Equal(ControlMode.BUILD, Gui.gameMod);
             Assert.True(Gui.t_block_count.enabled);
             Assert.Equal("2", Gui.t_block_count.text);
@@ -243,7 +242,7 @@ namespace Survival.Tests
             Assert.Equal("1", Gui.t_block_count.text);
             Assert.Equal(1f, TaskManager.Instance.taskList.Single(q => q.name == "Build and plant").taskList[0].current_value);
             Gui.SetGameMode();
-            Assert.Equal(ItemType.TOOL_AXE_STONE, Held);
+            Assert.Equal(ItemType.TOOL_AXE_STONE, Game.Held);
             Assert.False(Gui.b_build_exit.gameObject.activeSelf);
             Assert.Empty(Game.Errors);
         }

@@ -12,7 +12,6 @@ namespace Survival.Tests
         static Inventory Inv { get { return Inventory.Instance; } }
         static GUIManager Gui { get { return GUIManager.Instance; } }
         static WeaponManager Wm { get { return WeaponManager.Instance; } }
-        static ItemType Held { get { return Wm.current_weapon.GetItemType(); } }
         static string CraftSprite { get { return Gui.b_craft_item.image.sprite.name; } }
 
         static Task Quest(string name) { return TaskManager.Instance.taskList.Single(q => q.name == name); }
@@ -110,7 +109,7 @@ namespace Survival.Tests
             Game.Wait(0.6f);
             Assert.Equal(MoveMode.Swiming, p.playerState);
             Assert.Equal(2f, fpc.m_RunSpeed);
-            Assert.Equal(ItemType.TOOL_HAND, Held);
+            Assert.Equal(ItemType.TOOL_HAND, Game.Held);
             Assert.True(Wm.anim.GetBool("waterState"));
             Assert.Equal(1f, Wm.anim.GetFloat("swimSpeed"));
             Assert.True(p.aud_swimming.isPlaying);
@@ -119,7 +118,7 @@ namespace Survival.Tests
             Game.Wait(0.6f);
             Assert.Equal(MoveMode.Walking, p.playerState);
             Assert.Equal(5f, fpc.m_RunSpeed);
-            Assert.Equal(ItemType.TOOL_AXE_STONE, Held);
+            Assert.Equal(ItemType.TOOL_AXE_STONE, Game.Held);
             Assert.False(Wm.anim.GetBool("waterState"));
             Assert.False(p.aud_swimming.isPlaying);
             Assert.Empty(Game.Errors);
