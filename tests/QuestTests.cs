@@ -77,8 +77,15 @@ namespace Survival.Tests
             Assert.Empty(Game.Errors);
         }
 
+        static void Walk(float axis)
+        {
+            EngineHost.SetAxis("DY", axis);
+            Game.Wait(1.4f);
+            EngineHost.SetAxis("DY", 0);
+        }
+
         [Fact]
-        public void WorkbenchRecipeNeedsTheWorkbenchNear()
+        public void WorkbenchRecipeNeedsTheWorkbenchNear_AndTheCraftedMetalAxeEquips()
         {
             Game.Start();
             Inv.AddItem(ItemType.RES_WOOD, 1);
@@ -86,13 +93,24 @@ namespace Survival.Tests
             OpenRecipe(ItemGroup.Tool, 0);
             Assert.True(Gui.t_crf_bench.enabled);
             Assert.Equal("craft_ad", CraftSprite);
-            Game.Player.InterractWithBuild(CraftStation.Workbench, true);
-            Gui.Craft_Cell(0);
+            Gui.B_Craft_Canv();
+            Walk(-1);
+            OpenRecipe(ItemGroup.Tool, 0);
             Assert.False(Gui.t_crf_bench.enabled);
             Assert.Equal("craft_normal", CraftSprite);
             Craft();
             Assert.Equal(1, Game.Count(ItemType.TOOL_AXE_METAL));
             Assert.Equal(0, Game.Count(ItemType.RES_METAL_BAR));
+            Gui.B_Craft_Canv();
+            Walk(1);
+            OpenRecipe(ItemGroup.Tool, 0);
+            Assert.True(Gui.t_crf_bench.enabled);
+            Gui.B_Craft_Canv();
+            Gui.B_Inventory();
+            Gui.B_cell(0);
+            Gui.B_use();
+            Assert.Equal(ItemType.TOOL_AXE_METAL, Game.Held);
+            Assert.True(((Weapons)Wm.current_weapon).mesh.activeSelf);
             Assert.Empty(Game.Errors);
         }
 

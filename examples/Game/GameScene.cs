@@ -64,7 +64,7 @@ public static class GameScene
         art = new Dictionary<string, Sprite>();
         prefabs = new GameObject("Prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        // Mob wake-up triggers (layer 2) meet only the player's layer (8), as a layer collision matrix would set.
+        // Mob wake-up and craft station triggers (layer 2) meet only the player's layer (8), as a layer collision matrix would set.
         for (int layer = 0; layer < 32; layer++) Physics.IgnoreLayerCollision(2, layer, layer != 8);
         RenderSettings.fogEndDistance = 250;
         RenderSettings.fogColor = new Color32(200, 235, 240, 255);
@@ -102,7 +102,8 @@ public static class GameScene
         BuildTasks(Root<TaskManager>("TaskManager"));
         BuildWeapons(cam);
         BuildRecipes(Root<CraftManager>("CraftManager"));
-        BuildItems(Root<ItemManager>("ItemManager"));
+        ItemManager im = Root<ItemManager>("ItemManager");
+        BuildItems(im);
         BuildMobManager(Root<MobManager>("MobManager"));
 
         PetManager pm = Root<PetManager>("PetManager");
@@ -139,12 +140,13 @@ public static class GameScene
             (ItemType.RES_WOOD, 5), (ItemType.RES_ROCK, 3), (ItemType.FOOD_WATER, 2), (ItemType.FOOD_CONSERV, 1), (ItemType.RES_LEAF, 4)
         }.Select(l => new AirplaneLoad { itemType = l.Item1, count = l.Item2 }).ToList();
 
-        // The world: mobs, a garden bed and a chest by the player, a map tracker, moving props.
+        // The world: mobs, a garden bed and a chest by the player, a workbench behind it, a map tracker, moving props.
         Mob(Obj("Wolf", null, new Vector3(0, 15, 25)), AnimalKind.Wolf);
         Mob(Obj("Snake", null, new Vector3(-60, 15, -60)), AnimalKind.Snake);
         Mob(Obj("Kangaroo", null, new Vector3(-25, 15, 0)), AnimalKind.Kangaroo);
         Box(Obj("GardenBed", null, new Vector3(2, 15, 2), typeof(GardenBed)), new Vector3(0, 0.25f, 0), new Vector3(1, 0.5f, 1));
         Obj("Chest", null, new Vector3(-2, 15, 2), typeof(Chest));
+        UnityEngine.Object.Instantiate(im.items.Find(i => i.itemType == ItemType.BUILD_WORKBENCH).prefab, new Vector3(0, 15, -8), Quaternion.identity);
         Tracker tr = Obj("Tracker", null, new Vector3(10, 15, -10), typeof(Tracker)).GetComponent<Tracker>();
         tr.color = Color.red;
         tr.sprite = Art("tracker");
@@ -190,6 +192,7 @@ public static class GameScene
         wm.aud_miss = Sound(wm.gameObject, "miss");
         Weapon<Hand>(wm, cam, ItemType.TOOL_HAND, "hand", 5, 0.5f, false);
         Weapon<Tool>(wm, cam, ItemType.TOOL_AXE_STONE, "axe", 25, 0.5f, true);
+        Weapon<Tool>(wm, cam, ItemType.TOOL_AXE_METAL, "axe", 40, 0.5f, true);
         Weapon<Hummer>(wm, cam, ItemType.TOOL_HUMMER, "hummer", 5, 0.7f, false);
         Bow bow = Weapon<Bow>(wm, cam, ItemType.TOOL_BOW, "bow", 5, 1, true);
         bow.arrow = wm.arrow = Obj("Nocked arrow", bow.transform, Vector3.zero);
@@ -265,6 +268,11 @@ public static class GameScene
                 Box(info.prefab, new Vector3(0, 0.5f, 0), Vector3.one);
                 if (it == ItemType.BUILD_CHEST) info.prefab.AddComponent<Chest>();
                 if (it == ItemType.BUILD_GARDEN) info.prefab.AddComponent<GardenBed>();
+                CraftStation station = it == ItemType.BUILD_WORKBENCH ? CraftStation.Workbench : it == ItemType.BUILD_STOVE ? CraftStation.Stove
+                    : it == ItemType.BUILD_BONFIRE ? CraftStation.Bonfire : CraftStation.None;
+                if (station != CraftStation.None) // reaches about 3 m around the piece
+                    Box(Tagged(Obj("Station", info.prefab.transform, Vector3.zero, typeof(StationTrigger)), "Untagged", 2), new Vector3(0, 1, 0), new Vector3(6, 4, 6), true)
+                        .GetComponent<StationTrigger>().station = station;
             }
             else if (it == ItemType.TOOL_TORCH || n.StartsWith("PLANT_")) info.prefab = Prefab(n, typeof(Light));
             im.items.Add(info);
