@@ -441,6 +441,7 @@ namespace Survival
 
 		public void SkipTutorial () {
 			tutorial_canvas.enabled = false;
+			tutorials[current_tutorial].SetActive(false);
 			Time.timeScale = 1;
 		}
 
@@ -1576,7 +1577,7 @@ namespace Survival
 			}
 			// Each panel is 102 units tall, so the content height grows with the number of tasks.
 			// For example, 5 tasks give 510.
-			task_content.sizeDelta = new Vector2(task_content.rect.x, un_complete_quests.Count * 102);
+			task_content.sizeDelta = new Vector2(task_content.sizeDelta.x, un_complete_quests.Count * 102);
 			for(int i = 0; i < un_complete_quests.Count; i++)
 			{
 				TaskPanel b = Instantiate(taskPanel_prefab, task_content);
@@ -1592,12 +1593,12 @@ namespace Survival
 					b.isCompleImage.sprite = task_complete_sprite;
 				else
 					b.isCompleImage.sprite = task_notcomplete_sprite;
+				b.rewardText[0].text = "x"+TaskManager.Instance.taskList[un_complete_quests[i]].rewardExp;
 				// With no item rewards, only the xp line shows, centered. One item reward splits
 				// the space ±15; two split it 26/0/−26.
 				if(rewardCount == 0)
 				{
 					b.rewardImage[0].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, 0, 0);
-					b.rewardText[0].text = "x"+TaskManager.Instance.taskList[un_complete_quests[i]].rewardExp;
 				}
 				if(rewardCount > 0)
 				{

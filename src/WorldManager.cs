@@ -93,9 +93,9 @@ namespace Survival
 
             if (v >= 14)
             {
-                // Past 14:00 the value counts down toward midnight: at 20:00 it is 1440 - 1200 -
-                // 180 + 5 = 65, so exposure drops as the evening goes on.
-                weight = 1440 - v * 60 + time.minute - 180 + 5;  // 낮 -> 밤
+                // Past 14:00 the value counts down toward midnight, minute by minute: at 20:00 it is
+                // 1440 - 1200 - 180 + 5 = 65, so exposure drops as the evening goes on.
+                weight = 1440 - v * 60 - time.minute - 180 + 5;  // 낮 -> 밤
             }
 
             // Clamping to 50..500 keeps the exposure between 0.05 and 0.5 after the 0.001 scaling

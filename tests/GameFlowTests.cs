@@ -175,8 +175,10 @@ namespace Survival.Tests
             Assert.False(Gui.tutorial_canvas.enabled);
             Assert.Equal(1f, Time.timeScale);
             Gui.StartTutorial();
+            Assert.Equal(new[] { true, false, false }, pages.Select(g => g.activeSelf));
             Gui.SkipTutorial();
             Assert.False(Gui.tutorial_canvas.enabled);
+            Assert.DoesNotContain(pages, g => g.activeSelf);
             Assert.Equal(1f, Time.timeScale);
         }
 

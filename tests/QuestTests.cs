@@ -178,12 +178,14 @@ namespace Survival.Tests
             Assert.Equal(Gui.b_active, Gui.b_ndaily_im.sprite);
             Assert.Equal(new[] { "Hunt: get meat", "Walk 20 m", "Swim 10 m" }, Gui.current_tasks.Select(t => t.description.text));
             Assert.Equal(new[] { "task_complete", "task_notcomplete", "task_notcomplete" }, Gui.current_tasks.Select(t => t.isCompleImage.sprite.name));
+            Assert.Equal(new[] { "x50", "x1" }, Gui.current_tasks[0].rewardText.Take(2).Select(t => t.text));
             Gui.TaskDaily(true);
             Assert.Equal(Gui.b_active, Gui.b_daily_im.sprite);
             Assert.Equal(new[] { "Craft a board", "Build and plant" }, Gui.current_tasks.Select(t => t.description.text));
             Assert.All(Gui.current_tasks, t => Assert.Equal("task_notcomplete", t.isCompleImage.sprite.name));
             Gui.TaskDaily(false);
             Assert.Equal(3, Gui.current_tasks.Count);
+            Assert.Equal(new Vector2(600, 306), Gui.task_content.sizeDelta);
             Assert.Empty(Game.Errors);
         }
 

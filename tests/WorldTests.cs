@@ -39,13 +39,16 @@ namespace Survival.Tests
             Assert.Equal(0.05f, World.skyBox.GetFloat("_Rotation"), 4);
 
             World.time.hour = 17;
+            World.time.minute = 54;
+            Game.Wait(0.45f);
+            Assert.Equal(0.19f, World.skyBox.GetFloat("_Exposure"), 4);
             World.time.minute = 59;
             Game.Wait(0.45f);
             Assert.Equal("18:00", Gui.t_time.text);
             SunAt(180);
             Assert.Equal(0.5f, World.sunLight.intensity, 4);
             Assert.Equal(0.185f, World.skyBox.GetFloat("_Exposure"), 4);
-            Assert.Equal(0.1f, World.skyBox.GetFloat("_Rotation"), 4);
+            Assert.Equal(0.15f, World.skyBox.GetFloat("_Rotation"), 4);
             Assert.Equal(DayPhase.Night, World.timeOfDay);
             Assert.Equal("night music", music.clip.name);
             Assert.True(music.isPlaying);
