@@ -268,9 +268,8 @@ public static class GameScene
                 Box(info.prefab, new Vector3(0, 0.5f, 0), Vector3.one);
                 if (it == ItemType.BUILD_CHEST) info.prefab.AddComponent<Chest>();
                 if (it == ItemType.BUILD_GARDEN) info.prefab.AddComponent<GardenBed>();
-                CraftStation station = it == ItemType.BUILD_WORKBENCH ? CraftStation.Workbench : it == ItemType.BUILD_STOVE ? CraftStation.Stove
-                    : it == ItemType.BUILD_BONFIRE ? CraftStation.Bonfire : CraftStation.None;
-                if (station != CraftStation.None) // reaches about 3 m around the piece
+                CraftStation station;
+                if (Enum.TryParse(piece, true, out station)) // workbench, stove, bonfire: reaches about 3 m around the piece
                     Box(Tagged(Obj("Station", info.prefab.transform, Vector3.zero, typeof(StationTrigger)), "Untagged", 2), new Vector3(0, 1, 0), new Vector3(6, 4, 6), true)
                         .GetComponent<StationTrigger>().station = station;
             }
