@@ -1014,6 +1014,7 @@ namespace Survival
 			Refresh_Craft (r);
 			crf_index = -1;
 			Craft_Refresh_Accent ();
+			DisplayCraftInformation();
 		}
 
 		void Refresh_Craft (ItemGroup r) {

@@ -73,7 +73,7 @@ namespace Survival
 
         /// <summary>
         /// Exp needed to leave each level: at level 1, 100 reaches level 2. Level must stay below
-        /// 10 to index this array.
+        /// 10 to index this array, so SetExp stops at 9.
         /// </summary>
         public int[] levelExp = new int[] { 0, 100, 200, 500, 1000, 2000, 5000, 7500, 10000, 20000 };
 
@@ -261,11 +261,12 @@ namespace Survival
 
         /// <summary>
         /// One level per call: 350 exp at level 1 leaves 250 at level 2, even though 250 &gt;= 200.
+        /// The last level (9) is not left, so exp keeps adding up there.
         /// </summary>
         public void SetExp(int exp)
         {
             this.exp += exp;
-            if (this.exp >= levelExp[level])
+            if (level < levelExp.Length - 1 && this.exp >= levelExp[level])
             {
                 this.exp = this.exp - levelExp[level];
                 level += 1;

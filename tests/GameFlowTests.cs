@@ -287,6 +287,9 @@ namespace Survival.Tests
             Assert.Equal("/200 xp", Gui.game_exp_t_2.text);
             p.SetExp(0);
             Assert.Equal((3, 50, 0.1f), (p.Level, p.Exp, p.ExpPercent));
+            foreach (int e in new[] { 450, 1000, 2000, 5000, 7500, 10000, 20000 }) p.SetExp(e);
+            Assert.Equal((9, 20000, 1f), (p.Level, p.Exp, p.ExpPercent)); // the last level is not left
+            Assert.Equal("/20000 xp", Gui.game_exp_t_2.text);
         }
 
         [Fact]

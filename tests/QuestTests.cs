@@ -45,6 +45,9 @@ namespace Survival.Tests
             Assert.Equal(1 + 3, Game.Count(ItemType.RES_WOOD)); // one left and three as the quest's reward
             Assert.False(Gui.i_crf_bar_bg.gameObject.activeSelf);
             Assert.Equal("1", Gui.crf_inv_count[0].text);
+            Gui.Craft_Cell(0);
+            Gui.B_Refresh_Craft((int)ItemGroup.Tool);
+            Assert.False(Gui.b_craft_item.gameObject.activeSelf); // another tab drops the selection and its button
             Assert.Empty(Game.Errors);
         }
 
