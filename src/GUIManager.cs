@@ -1218,9 +1218,7 @@ namespace Survival
 			{
 				crf_accent[i].gameObject.SetActive(false);
 			}
-			// The accent is only drawn for the first 16 cells, even though scrolling can show up
-			// to 32.
-			if (crf_index >= 0 && crf_index < 16) {
+			if (crf_index >= 0 && crf_index < rec_count) {
 				crf_accent[crf_index].gameObject.SetActive (true);
 			}
 		}
@@ -1436,8 +1434,8 @@ namespace Survival
 			for(int i = 0; i < 4; i++)
 			{
 				shop_buy[i].sprite = shop_buy_sprites[0];
-				// Restores the default label using translation slot 0, not the current language.
-				shop_buy_text[i].text = shop_buy_text[i].GetComponent<Translation>().translations[0];
+				// Restores the default label in the current language.
+				shop_buy_text[i].text = shop_buy_text[i].GetComponent<Translation>().translations[(int)LocalizationManager.Instance.language];
 			}
 		}
 

@@ -404,7 +404,8 @@ namespace Survival
 
         /// <summary>
         /// Disabling the CharacterController stops player movement. Losing movement also forces
-        /// Walking, so the swim state is not kept while mounted.
+        /// Walking, with the swim sound off and footsteps on, so the swim state is not kept while
+        /// mounted.
         /// </summary>
         void CanMove(bool can)
         {
@@ -420,6 +421,8 @@ namespace Survival
                 if (playerState != MoveMode.Walking)
                 {
                     SetState(MoveMode.Walking);
+                    aud_swimming.Stop();
+                    first_person.playingSteps = true;
                 }
             }
         }
