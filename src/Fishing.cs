@@ -18,7 +18,6 @@ namespace Survival
             GameManager.Instance.player.Fishing(false);
             bool canFishing = false;
             RaycastHit hit;
-            Camera cam = Camera.main;
             Player pl = GameManager.Instance.player;
             LayerMask mask = (1 << 4 | 1 << 10); // можно добавить нужные Layer mask
             // Casts downward from 1 m above a point 5 m in front of the player, so the 6 m ray

@@ -1010,8 +1010,7 @@ namespace Survival
 		public void B_Refresh_Craft (int a) {
 			// The int from the button is cast directly to ItemGroup, so category buttons must use
 			// the enum's values.
-			ItemGroup r = (ItemGroup)a;
-			Refresh_Craft (r);
+			Refresh_Craft ((ItemGroup)a);
 			crf_index = -1;
 			Craft_Refresh_Accent ();
 			DisplayCraftInformation();
@@ -1137,7 +1136,7 @@ namespace Survival
 					if(canCraft)
 					{
 				        b_craft_item.image.sprite = s_craft_item[0];
-						t_craft_item.rectTransform.localPosition = new Vector3(0, 0, 0);
+						t_craft_item.rectTransform.localPosition = Vector3.zero;
 						t_craft_item.alignment = TextAnchor.MiddleCenter;
 						t_craft_item.text = t_craft_item.GetComponent<Translation>().translations[(int)LocalizationManager.Instance.language];
 					}
@@ -1166,7 +1165,7 @@ namespace Survival
 				{
 					t_crf_space_inv.enabled = true;
 					b_craft_item.image.sprite = s_craft_item[2];
-					t_craft_item.rectTransform.localPosition = new Vector3(0, 0, 0);
+					t_craft_item.rectTransform.localPosition = Vector3.zero;
 					t_craft_item.alignment = TextAnchor.MiddleCenter;
 					b_craft_item.enabled = false;
 					t_craft_item.text = t_craft_item.GetComponent<Translation>().translations[(int)LocalizationManager.Instance.language];
@@ -1341,8 +1340,7 @@ namespace Survival
 			// The player marker uses half of world x and z, while other markers use raw world x
 			// and z.
 			i_player.rectTransform.localPosition = new Vector3(player.transform.position.x/2, player.transform.position.z/2, 0);
-			Quaternion j = Quaternion.Euler(0,0,-player.transform.rotation.eulerAngles.y);
-			i_player.rectTransform.localRotation = j;
+			i_player.rectTransform.localRotation = Quaternion.Euler(0,0,-player.transform.rotation.eulerAngles.y);
 
 			trackers.AddRange(FindObjectsOfType<Tracker>());
 

@@ -113,7 +113,7 @@ namespace Survival
                 {
                     Vector3 to = hit.point;
                     to.y += 2;
-                    Crocodile croc = Instantiate<GameObject>(GetMobInfo(AnimalKind.Сrocodile).prefab, to, Quaternion.Euler(Vector3.zero)).GetComponent<Crocodile>();
+                    Crocodile croc = Instantiate(GetMobInfo(AnimalKind.Сrocodile).prefab, to, Quaternion.Euler(Vector3.zero)).GetComponent<Crocodile>();
                     croc.transform.position = to;
                     croc_timer = crocCD;
                     // Marked spawned so its death does not request a respawn.
@@ -124,13 +124,10 @@ namespace Survival
 
         private Vector3 SpawnOnCirclePosition(int radius, int alt)
         {
-            Vector3 pos;
-            int R = radius;
             // Radians, roughly a full circle. Sin gives the x offset and cos gives the z offset.
             float alfa = Random.Range(0f, 6.28f);
             Vector2 centre = new Vector2(GameManager.Instance.player.transform.position.x, GameManager.Instance.player.transform.position.z);
-            pos = new Vector3(R * (float)System.Math.Sin(alfa) + centre.x, alt, R * (float)System.Math.Cos(alfa) + centre.y);
-            return pos;
+            return new Vector3(radius * (float)System.Math.Sin(alfa) + centre.x, alt, radius * (float)System.Math.Cos(alfa) + centre.y);
         }
 
         //--------------------------squad-----------------------------------
@@ -166,7 +163,7 @@ namespace Survival
 
         private void SpawnMob(AnimalKind mobType, Vector3 position)
         {
-            GameObject mob = Instantiate<GameObject>(GetMobInfo(mobType).prefab, position, Quaternion.Euler(Vector3.zero));
+            Instantiate(GetMobInfo(mobType).prefab, position, Quaternion.Euler(Vector3.zero));
         }
 
         private Vector3 SpawnInSquadPosition()

@@ -369,7 +369,7 @@ namespace Survival
         /// </summary>
         public PetData GetData()
         {
-            PetData result = new PetData()
+            return new PetData()
             {
                 petType = this.petType,
                 position = this.transform.position,
@@ -377,7 +377,6 @@ namespace Survival
                 food = this.food,
                 energy = this.energy
             };
-            return result;
         }
 
         public void SetData(PetData data)

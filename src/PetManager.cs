@@ -54,7 +54,7 @@ namespace Survival
                 RaycastHit hit = RandomCast();
                 if(hit.collider != null)
                 {
-                    Pet newPet = Instantiate(pets[petID], hit.point, Quaternion.Euler(Vector3.zero)) as Pet;
+                    Pet newPet = Instantiate(pets[petID], hit.point, Quaternion.Euler(Vector3.zero));
                     // Player.FindPets runs only in Init, so the new pet is added to the list here.
                     GameManager.Instance.player.pets.Add(newPet);
                     break;

@@ -57,7 +57,7 @@ namespace Survival
             {
                 // exp counts toward the next level only, because SetExp subtracts each threshold.
                 // levelExp[0] is 0, so level 0 would give Infinity or NaN; FirstInit sets level 1.
-                return (float)exp / (float)levelExp[level];
+                return (float)exp / levelExp[level];
             }
         }
 
@@ -192,8 +192,7 @@ namespace Survival
         void FindPets()
         {
             pets.Clear();
-            Pet[] ff = GameObject.FindObjectsOfType<Pet>();
-            pets.AddRange(ff);
+            pets.AddRange(GameObject.FindObjectsOfType<Pet>());
         }
 
         #endregion PET
@@ -221,10 +220,10 @@ namespace Survival
 
         public void Eat(float satiety)
         {
-            this.satiety += (satiety);
-            if (this.satiety > 1)
+            this.satiety += satiety;
+            if (this.satiety > maxSatiety)
             {
-                this.satiety = 1;
+                this.satiety = maxSatiety;
             }
 
             if (this.satiety > 0.5f)

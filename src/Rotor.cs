@@ -6,8 +6,6 @@ public class Rotor : MonoBehaviour
     void Update()
     {
         // 360 * 3 is 1080 degrees per second, so three full turns each second at any frame rate.
-        float yz = 360 * 3;
-        yz *= Time.deltaTime;
-        transform.Rotate(new Vector3(0, 0, yz));
+        transform.Rotate(new Vector3(0, 0, 360 * 3 * Time.deltaTime));
     }
 }

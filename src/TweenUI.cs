@@ -16,7 +16,7 @@ namespace Survival
 
         void Awake()
         {
-            size = new Vector3(1, 1, 1);
+            size = Vector3.one;
         }
 
         /// <summary>

@@ -35,9 +35,8 @@ namespace Survival
             // entry 0 is the starting weapon.
             foreach (var add in go_weap)
             {
-                IWeapon input_obj = add.GetComponent<IWeapon>();
-                weapons.Add(input_obj);
-                add.gameObject.SetActive(false);
+                weapons.Add(add.GetComponent<IWeapon>());
+                add.SetActive(false);
             }
             current_weapon = weapons[0];
             arrow.SetActive(false);
@@ -183,7 +182,7 @@ namespace Survival
             {
                 // Runs until cd goes below zero, so Reload setting cd to 0 ends it one frame
                 // later.
-                cd -= Time.deltaTime / 1;
+                cd -= Time.deltaTime;
                 yield return null;
             } while (cd >= 0);
             anim.SetBool("attackState", false);

@@ -117,9 +117,9 @@ namespace Survival
 
             for (int b = 0; b < 20; b++)
             {
-                lightingScale -= delta_light_s / (float)20;
-                shadowScale -= delta_shadow_s / (float)20;
-                RenderSettings.fogEndDistance -= delta_fog_d / (float)20;
+                lightingScale -= delta_light_s / 20;
+                shadowScale -= delta_shadow_s / 20;
+                RenderSettings.fogEndDistance -= delta_fog_d / 20;
 
                 yield return new WaitForSeconds(0.3f);
             }
