@@ -160,7 +160,7 @@ namespace Survival
 		[Header("Map UI")]
 			public Canvas map_canvas;
 			public Image i_map, i_player, i_tracker;
-				private List<Image> _trackers = new List<Image>();
+				private List<Image> markers = new List<Image>();
 				List<Tracker> trackers = new List<Tracker>();
 
 
@@ -456,17 +456,17 @@ namespace Survival
 				WeaponManager.Instance.SelectWeapon(prev_tool);
 		}
 		
-		public void SetBuildMode (BuildPiece buildType, ItemType tool) {
+		public void SetBuildMode (BuildPiece buildType, ItemType item) {
 			// Build mode cannot be entered while swimming; the call does nothing then.
 			if(player.playerState != MoveMode.Swiming) {
 				gameMod = ControlMode.BUILD;
 				b_build_exit.gameObject.SetActive(true);
-				attack_image.sprite = ItemManager.Instance.GetItemInfo (tool).sprite;
+				attack_image.sprite = ItemManager.Instance.GetItemInfo (item).sprite;
 				// The current weapon is remembered before the hammer is selected below, so
 				// SetGameMode can give it back.
 				prev_tool = WeaponManager.Instance.current_weapon.GetItemType();
-				CraftManager.Instance.BuildMod (buildType, tool);
-				t_block_count.text = Inventory.Instance.ItemCount(tool).ToString();
+				CraftManager.Instance.BuildMod (buildType, item);
+				t_block_count.text = Inventory.Instance.ItemCount(item).ToString();
 				WeaponManager.Instance.SelectWeapon(ItemType.TOOL_HUMMER);
 			}
 		}
@@ -1092,15 +1092,15 @@ namespace Survival
 				// Resource slots are fixed at 3, so a recipe may use at most three resources.
 				for(int i = 0; i < CraftManager.Instance.recipes [recipe_id [crf_index]].resources.Count; i++)
 				{
-					var recRes = CraftManager.Instance.recipes [recipe_id [crf_index]].count [i];
-					var space = Inventory.Instance.ItemCount(CraftManager.Instance.recipes [recipe_id [crf_index]].resources [i]);
+					var need = CraftManager.Instance.recipes [recipe_id [crf_index]].count [i];
+					var have = Inventory.Instance.ItemCount(CraftManager.Instance.recipes [recipe_id [crf_index]].resources [i]);
 					resourceImage[i].sprite = ItemManager.Instance.GetItemInfo(CraftManager.Instance.recipes[recipe_id[crf_index]].resources[i]).sprite;
-					if(space >= recRes)
-						resourceText[i].text = space.ToString()+"/"+recRes.ToString();
+					if(have >= need)
+						resourceText[i].text = have.ToString()+"/"+need.ToString();
 					else
 					{
 						// The shortfall is drawn red with a rich-text color tag.
-						resourceText[i].text = "<Color=#F00000FF>"+space.ToString()+"</color>/"+recRes.ToString();
+						resourceText[i].text = "<Color=#F00000FF>"+have.ToString()+"</color>/"+need.ToString();
 						canCraft = false;
 					}
 				}		
@@ -1328,10 +1328,10 @@ namespace Survival
 
 				// Markers are created each time the map opens and destroyed on close, so both
 				// lists start empty at the next open.
-				for(int i = 0; i < _trackers.Count; i++){
-					Destroy(_trackers[i].gameObject);
+				for(int i = 0; i < markers.Count; i++){
+					Destroy(markers[i].gameObject);
 				}
-				_trackers.Clear();
+				markers.Clear();
 				trackers.Clear();
 			}
 		}
@@ -1346,15 +1346,15 @@ namespace Survival
 
 			for(int i = 0; i < trackers.Count; i++)
 			{
-				_trackers.Add(Instantiate(i_tracker, i_map.rectTransform.localPosition, i_map.rectTransform.localRotation, i_map.rectTransform));
-				_trackers[_trackers.Count - 1].rectTransform.localPosition = new Vector3(trackers[i].transform.position.x, trackers[i].transform.position.z, 0);
+				markers.Add(Instantiate(i_tracker, i_map.rectTransform.localPosition, i_map.rectTransform.localRotation, i_map.rectTransform));
+				markers[markers.Count - 1].rectTransform.localPosition = new Vector3(trackers[i].transform.position.x, trackers[i].transform.position.z, 0);
 				var c = trackers[i].color;
 				// Color alpha is a float, where 1 is already opaque; 255 also renders opaque after
 				// clamping.
 				c.a = 255;
-				_trackers[_trackers.Count - 1].color = c;
+				markers[markers.Count - 1].color = c;
 				if(trackers[i].sprite != null)
-					_trackers[_trackers.Count - 1].sprite = trackers[i].sprite;
+					markers[markers.Count - 1].sprite = trackers[i].sprite;
 			}
 		}
 		#endregion
@@ -1563,56 +1563,56 @@ namespace Survival
 					Destroy(current_tasks[i].gameObject);
 				current_tasks.Clear();	
 			}
-			List<int> un_complete_quests = new List<int>();
+			List<int> tab_quests = new List<int>();
 			for(int i = 0; i < TaskManager.Instance.taskList.Count; i++)
 			{
 				// The list holds every task in the chosen tab, both completed and not completed.
 				if(daily == TaskManager.Instance.taskList[i].dailyTask)
 				{
-					un_complete_quests.Add(i);
+					tab_quests.Add(i);
 				}
 			}
 			// Each panel is 102 units tall, so the content height grows with the number of tasks.
 			// For example, 5 tasks give 510.
-			task_content.sizeDelta = new Vector2(task_content.sizeDelta.x, un_complete_quests.Count * 102);
-			for(int i = 0; i < un_complete_quests.Count; i++)
+			task_content.sizeDelta = new Vector2(task_content.sizeDelta.x, tab_quests.Count * 102);
+			for(int i = 0; i < tab_quests.Count; i++)
 			{
-				TaskPanel b = Instantiate(taskPanel_prefab, task_content);
+				TaskPanel panel = Instantiate(taskPanel_prefab, task_content);
 				// Only the first ten panels play the entry tween.
-				if(i < 10) b.Tween(i);
-				current_tasks.Add(b);
-				b.transform.localPosition = new Vector3(b.transform.localPosition.x, task_content_anchor.rect.y - (102 * i), b.transform.localPosition.z);
-				b.description.text = TaskManager.Instance.taskList[un_complete_quests[i]].lname[(int)LocalizationManager.Instance.language];
-				int rewardCount = TaskManager.Instance.taskList[un_complete_quests[i]].rewardItems.Count;
-				b.rewardImage[1].gameObject.SetActive(false);
-				b.rewardImage[2].gameObject.SetActive(false);
-				if(TaskManager.Instance.taskList[un_complete_quests[i]].IsCompleted())
-					b.isCompleImage.sprite = task_complete_sprite;
+				if(i < 10) panel.Tween(i);
+				current_tasks.Add(panel);
+				panel.transform.localPosition = new Vector3(panel.transform.localPosition.x, task_content_anchor.rect.y - (102 * i), panel.transform.localPosition.z);
+				panel.description.text = TaskManager.Instance.taskList[tab_quests[i]].lname[(int)LocalizationManager.Instance.language];
+				int rewardCount = TaskManager.Instance.taskList[tab_quests[i]].rewardItems.Count;
+				panel.rewardImage[1].gameObject.SetActive(false);
+				panel.rewardImage[2].gameObject.SetActive(false);
+				if(TaskManager.Instance.taskList[tab_quests[i]].IsCompleted())
+					panel.isCompleImage.sprite = task_complete_sprite;
 				else
-					b.isCompleImage.sprite = task_notcomplete_sprite;
-				b.rewardText[0].text = "x"+TaskManager.Instance.taskList[un_complete_quests[i]].rewardExp;
+					panel.isCompleImage.sprite = task_notcomplete_sprite;
+				panel.rewardText[0].text = "x"+TaskManager.Instance.taskList[tab_quests[i]].rewardExp;
 				// With no item rewards, only the xp line shows, centered. One item reward splits
 				// the space ±15; two split it 26/0/−26.
 				if(rewardCount == 0)
 				{
-					b.rewardImage[0].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, 0, 0);
+					panel.rewardImage[0].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, 0, 0);
 				}
 				if(rewardCount > 0)
 				{
-					b.rewardImage[1].gameObject.SetActive(true);
-					b.rewardImage[0].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, 15, 0);
-					b.rewardImage[1].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, -15, 0);
-					b.rewardText[1].text = "x"+TaskManager.Instance.taskList[un_complete_quests[i]].rewardItems[0].count.ToString();
-					b.rewardImage[1].sprite = ItemManager.Instance.GetItemInfo(TaskManager.Instance.taskList[un_complete_quests[i]].rewardItems[0].itemType).sprite;
+					panel.rewardImage[1].gameObject.SetActive(true);
+					panel.rewardImage[0].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, 15, 0);
+					panel.rewardImage[1].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, -15, 0);
+					panel.rewardText[1].text = "x"+TaskManager.Instance.taskList[tab_quests[i]].rewardItems[0].count.ToString();
+					panel.rewardImage[1].sprite = ItemManager.Instance.GetItemInfo(TaskManager.Instance.taskList[tab_quests[i]].rewardItems[0].itemType).sprite;
 				}
 				if(rewardCount > 1)
 				{
-					b.rewardImage[2].gameObject.SetActive(true);
-					b.rewardImage[0].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, 26, 0);
-					b.rewardImage[1].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, 0, 0);
-					b.rewardImage[2].rectTransform.localPosition = new Vector3(b.rewardImage[0].rectTransform.localPosition.x, -26, 0);
-					b.rewardText[2].text = "x"+TaskManager.Instance.taskList[un_complete_quests[i]].rewardItems[1].count.ToString();
-					b.rewardImage[2].sprite = ItemManager.Instance.GetItemInfo(TaskManager.Instance.taskList[un_complete_quests[i]].rewardItems[1].itemType).sprite;
+					panel.rewardImage[2].gameObject.SetActive(true);
+					panel.rewardImage[0].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, 26, 0);
+					panel.rewardImage[1].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, 0, 0);
+					panel.rewardImage[2].rectTransform.localPosition = new Vector3(panel.rewardImage[0].rectTransform.localPosition.x, -26, 0);
+					panel.rewardText[2].text = "x"+TaskManager.Instance.taskList[tab_quests[i]].rewardItems[1].count.ToString();
+					panel.rewardImage[2].sprite = ItemManager.Instance.GetItemInfo(TaskManager.Instance.taskList[tab_quests[i]].rewardItems[1].itemType).sprite;
 				}
 			}	
 		}

@@ -130,7 +130,7 @@ namespace Survival
             return new Vector3(radius * (float)System.Math.Sin(alfa) + centre.x, alt, radius * (float)System.Math.Cos(alfa) + centre.y);
         }
 
-        //--------------------------squad-----------------------------------
+        //--------------------------square----------------------------------
         public void MobDie(AnimalKind mobType)
         {
             StartCoroutine(ISpawnCaster(mobType));
@@ -147,7 +147,7 @@ namespace Survival
             RaycastHit hit;
             while (!result)
             {
-                if (Physics.Raycast(SpawnInSquadPosition(), Vector3.down, out hit, 40, layer))
+                if (Physics.Raycast(SpawnInSquarePosition(), Vector3.down, out hit, 40, layer))
                 {
                     if (hit.collider.gameObject.tag == "Ground")
                     {
@@ -166,7 +166,7 @@ namespace Survival
             Instantiate(GetMobInfo(mobType).prefab, position, Quaternion.Euler(Vector3.zero));
         }
 
-        private Vector3 SpawnInSquadPosition()
+        private Vector3 SpawnInSquarePosition()
         {
 
             // The integer Random.Range excludes the max, so x lies in [x0, x1). Equal bounds

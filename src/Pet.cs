@@ -341,10 +341,10 @@ namespace Survival
             Vector3 start = transform.position;
             // The ray starts one unit higher and is aimed at the enemy's position.
             start.y++;
-            Vector3 end = (currentEnemy.GetPosition() - start).normalized;
+            Vector3 dir = (currentEnemy.GetPosition() - start).normalized;
             // Damage lands only if the first collider within attack_dist + 0.5 is tagged Mob; the
             // swing animation plays either way.
-            if (Physics.Raycast(start, end, out hit, attack_dist + 0.5f, mask))
+            if (Physics.Raycast(start, dir, out hit, attack_dist + 0.5f, mask))
             {
                 if (hit.collider.tag == "Mob")
                 {

@@ -72,9 +72,9 @@ namespace Survival
 
             Vector3 start;
             int distance_x = Random.Range(-10, 10);
-            int distance_y = Random.Range(-10, 10);
+            int distance_z = Random.Range(-10, 10);
 
-            start = new Vector3(player.transform.position.x + distance_x, player.transform.position.y + 5, player.transform.position.z + distance_y);
+            start = new Vector3(player.transform.position.x + distance_x, player.transform.position.y + 5, player.transform.position.z + distance_z);
 
             RaycastHit hit;
 

@@ -274,19 +274,19 @@ namespace Survival
 
         }
 
-        public void InterractWithBuild(CraftStation buildType, bool inter)
+        public void InterractWithBuild(CraftStation station, bool near)
         {
-            if (CraftStation.Workbench == buildType)
+            if (CraftStation.Workbench == station)
             {
-                near_workbench = inter;
+                near_workbench = near;
             }
-            else if (CraftStation.Stove == buildType)
+            else if (CraftStation.Stove == station)
             {
-                near_stove = inter;
+                near_stove = near;
             }
-            else if (CraftStation.Bonfire == buildType)
+            else if (CraftStation.Bonfire == station)
             {
-                near_fire = inter;
+                near_fire = near;
             }
         }
 

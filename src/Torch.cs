@@ -24,7 +24,7 @@ namespace Survival
                 t = 0;
             }
             // Runs every frame so the place button follows what the camera is looking at.
-            if (Placed())
+            if (CanPlace())
             {
                 GUIManager.Instance.ToPlaceEnable(true);
             }
@@ -47,12 +47,12 @@ namespace Survival
         }
 
         /// <summary>
-        /// Placed() refreshes inst_position and inst_rotation, so the placed torch uses this
+        /// CanPlace() refreshes inst_position and inst_rotation, so the placed torch uses this
         /// frame's hit.
         /// </summary>
         public void ToPlace()
         {
-            if (Placed())
+            if (CanPlace())
             {
                 Inventory.Instance.RemoveItem(ItemType.TOOL_TORCH, 1);
                 // Switches back to the hand once the last torch has been placed.
@@ -68,7 +68,7 @@ namespace Survival
         /// Sets inst_position and inst_rotation as a side effect, and only hits layer 10 within 3 m
         /// of the camera.
         /// </summary>
-        bool Placed()
+        bool CanPlace()
         {
             LayerMask mask = (1 << 10); // можно добавить нужные Layer mask
             RaycastHit hit;
