@@ -17,8 +17,8 @@ namespace Survival
         public float R_speed = 20;
         public float ToOrbitAngle = 45;
 
-        private int timer0;
-        private float timer1;
+        private int frameCounter;
+        private float flyAroundTimer;
         private float dist;
         private bool flyAround;
         private bool onOrbit;
@@ -34,12 +34,12 @@ namespace Survival
             speed = Speed;
             toOrbitAngle = ToOrbitAngle;
             // Random turn sense: dir.y is +1 or -1.
-            int cr = Random.Range(0, 2);
-            if (cr == 0)
+            int sense = Random.Range(0, 2);
+            if (sense == 0)
             {
-                cr = -1;
+                sense = -1;
             }
-            dir = new Vector3(0, cr, 0);
+            dir = new Vector3(0, sense, 0);
         }
         void Update()
         {
@@ -66,10 +66,10 @@ namespace Survival
             transform.position += transform.forward * Time.deltaTime * speed;
 
             //slowly
-            timer0++;
+            frameCounter++;
             // Counted in frames, so distance is checked every 21st frame and the rate depends on
             // frame rate.
-            if (timer0 > 20)
+            if (frameCounter > 20)
             {
                 dist = Vector3.Distance(transform.position, GameManager.Instance.player.transform.position);
 
@@ -89,7 +89,7 @@ namespace Survival
                         // Reverses the turn set by the orbit entry, then circles for 60 s.
                         dir = -dir;
                         flyAround = true;
-                        timer1 = 60;
+                        flyAroundTimer = 60;
                     }
                     else
                     {
@@ -106,16 +106,16 @@ namespace Survival
                 {
                     Evade();
                 }
-                timer0 = 0;
+                frameCounter = 0;
             }
 
 
 
             //stop fly around
-            if (timer1 > 0)
+            if (flyAroundTimer > 0)
             {
-                timer1 -= Time.deltaTime;
-                if (timer1 <= 0)
+                flyAroundTimer -= Time.deltaTime;
+                if (flyAroundTimer <= 0)
                 {
                     r_speed = 0;
                 }

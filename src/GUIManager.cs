@@ -278,8 +278,8 @@ namespace Survival
 			BarsRefresh();
 		}
 
-		void GameCanvas (bool a) {
-			if (a) {
+		void GameCanvas (bool show) {
+			if (show) {
 				game_canvas.enabled = true;
 				if (Inventory.Instance.ItemCount(ItemType.OTHER_MAP) > 0) { map_button.gameObject.SetActive(true); }
 				else { map_button.gameObject.SetActive(false); }
@@ -381,9 +381,9 @@ namespace Survival
 			dmgImage.gameObject.SetActive(false);
 		}
 		
-		public void ToPlaceEnable(bool a)
+		public void ToPlaceEnable(bool enable)
 		{
-			b_toPlace.gameObject.SetActive(a);
+			b_toPlace.gameObject.SetActive(enable);
 		}
 		
 		public void TaskNotification()
@@ -476,12 +476,12 @@ namespace Survival
 			t_day.text = t.day.ToString();
 		}
 
-		public void RewardStats (int p) {
+		public void RewardStats (int stat) {
 			// The bonus only applies when RewarderAd returns true; otherwise nothing changes. The
 			// index picks the stat: 0 heals and 1 feeds.
 			if(AdsManager.Instance.RewarderAd()){
-				if(p == 0) player.Heal(1);
-				if(p == 1) player.Eat(1);
+				if(stat == 0) player.Heal(1);
+				if(stat == 1) player.Eat(1);
 				RefreshRewards();
 			}
 		}
@@ -637,13 +637,13 @@ namespace Survival
 				sleep_canvas.enabled = false;
 			}
 		}
-		IEnumerator SlFade (bool a) {
+		IEnumerator SlFade (bool fadeIn) {
 			var clrBG = i_sl_bg.color;
 			var clrBar = i_sl_bar.color;
 			var clrBarBG = i_sl_bar_bg.color;
 			var clrText = t_sl_text.color;
 			var clrTimer = t_sl_timer.color;
-			if (a) {
+			if (fadeIn) {
 				// Each fade runs in 50 frames at 0.02 alpha per frame, with frame-based timing so
 				// it works while timeScale is 0.
 				for(float i = 0; i < 1; i += 0.02f) {
@@ -842,8 +842,8 @@ namespace Survival
 			Refresh_Inventory();
 		}
 
-		public void B_cell (int a) {
-			inv_index = a;
+		public void B_cell (int index) {
+			inv_index = index;
 			Refresh_Accent();
 		}
 
@@ -874,13 +874,13 @@ namespace Survival
 
 
 		#region Chest Functions
-		public void ChestCanvasOn (Chest c) {
+		public void ChestCanvasOn (Chest chest) {
 			chest_content.localPosition = Vector3.zero;
 			Time.timeScale = 0;
 			chest_canvas.enabled = true;
 			chest_index = -1;
 			chest_inv_index = -1;
-			current_chest = c;
+			current_chest = chest;
 			ChestRefresh();
 		}
 
@@ -919,8 +919,8 @@ namespace Survival
 			}
 		}
 
-		public void ChestCell (int a) {
-			chest_index = a;
+		public void ChestCell (int index) {
+			chest_index = index;
 			// Only one side can be selected at a time, and the arrow sprite on the button points
 			// in the direction the item will move.
 			chest_inv_index = -1;
@@ -928,9 +928,9 @@ namespace Survival
 			chest_button.image.sprite = chest_b_left;
 		}
 
-		public void ChestInvCell (int a) {
+		public void ChestInvCell (int index) {
 			chest_index = -1;
-			chest_inv_index = a;
+			chest_inv_index = index;
 			ChestRefreshAccent (false);
 			chest_button.image.sprite = chest_b_right;
 		}
@@ -1007,31 +1007,31 @@ namespace Survival
 			}
 		}
 
-		public void B_Refresh_Craft (int a) {
+		public void B_Refresh_Craft (int group) {
 			// The int from the button is cast directly to ItemGroup, so category buttons must use
 			// the enum's values.
-			Refresh_Craft ((ItemGroup)a);
+			Refresh_Craft ((ItemGroup)group);
 			crf_index = -1;
 			Craft_Refresh_Accent ();
 			DisplayCraftInformation();
 		}
 
-		void Refresh_Craft (ItemGroup r) {
+		void Refresh_Craft (ItemGroup group) {
 			rec_count = 0;
 			crf_scroll_content.localPosition = Vector3.zero;
 			// Matching recipes are packed into the first cells. recipe_id maps each cell back to
 			// its index in the recipe list, and the list holds at most 32 cells.
 			for(int i = 0; i < CraftManager.Instance.recipes.Count; i++)
 			{
-				if(CraftManager.Instance.recipes[i].recipeType == r)
+				if(CraftManager.Instance.recipes[i].recipeType == group)
 				{
 					crf_icons[rec_count].gameObject.SetActive(true);
 					crf_icons[rec_count].sprite = ItemManager.Instance.GetItemInfo(CraftManager.Instance.recipes[i].itemType).sprite;
-					var s = Inventory.Instance.ItemCount(CraftManager.Instance.recipes[i].itemType);
-					if(s > 0)
+					var count = Inventory.Instance.ItemCount(CraftManager.Instance.recipes[i].itemType);
+					if(count > 0)
 					{
 						crf_inv_count[rec_count].gameObject.SetActive(true);
-						crf_inv_count[rec_count].text = s.ToString();
+						crf_inv_count[rec_count].text = count.ToString();
 					}
 					else
 						crf_inv_count[rec_count].gameObject.SetActive(false);
@@ -1055,15 +1055,15 @@ namespace Survival
 			// The category tabs are assumed to be the first four ItemGroup values, in the same
 			// order.
 			for (int i = 0; i < 4; i++) {
-				if(i != (int)r)
+				if(i != (int)group)
 					crf_categories[i].sprite = crf_cat_sprite[0];
 				else
 					crf_categories[i].sprite = crf_cat_sprite[1];
 			}
 		}
 
-		public void Craft_Cell (int a) {
-			crf_index = a;
+		public void Craft_Cell (int index) {
+			crf_index = index;
 			Craft_Refresh_Accent ();
 			DisplayCraftInformation ();
 		}
@@ -1238,9 +1238,9 @@ namespace Survival
 			auSource.PlayOneShot (auClip_craft);
 			DisplayCraftInformation ();
 
-			var itc = Inventory.Instance.ItemCount(CraftManager.Instance.recipes[recipe_id[crf_index]].itemType);
+			var count = Inventory.Instance.ItemCount(CraftManager.Instance.recipes[recipe_id[crf_index]].itemType);
 			crf_inv_count[crf_index].gameObject.SetActive(true);
-			crf_inv_count[crf_index].text = itc.ToString();
+			crf_inv_count[crf_index].text = count.ToString();
 		}
 		
 		IEnumerator ICraft(bool rew)
@@ -1397,13 +1397,13 @@ namespace Survival
 			}
 		}
 
-		public void BuyInShop(int s)
+		public void BuyInShop(int index)
 		{
 			// A free purchase is allowed only once the 120-second shared cooldown has reached
 			// exactly 0.
 			if(shopFreeCD == 0)
 			{
-				ShopManager.Instance.BuyMerch(s);
+				ShopManager.Instance.BuyMerch(index);
 				shopFreeCD = 120;
 				StartCoroutine(IShopFreeCD());
 				// Calling ShopCanvas while it is open closes the shop after the purchase.
@@ -1685,8 +1685,8 @@ namespace Survival
 			GameManager.Instance.player.ChangeHp (sliderhp.value);
 		}
 
-		public void SetLanguage (int a) {
-			LocalizationManager.Instance.ChangeLanguage (a);
+		public void SetLanguage (int language) {
+			LocalizationManager.Instance.ChangeLanguage (language);
 		}
 
 		public void SetSunny () {

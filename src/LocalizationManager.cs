@@ -52,11 +52,11 @@ namespace Survival
         /// The int is cast straight to Language and saved unchecked; Translation falls back to
         /// entry 0 when the index has no string.
         /// </summary>
-        public void ChangeLanguage(int a)
+        public void ChangeLanguage(int lang)
         {
             PlayerPrefs.SetInt("sl", 1);
-            PlayerPrefs.SetInt("Language", a);
-            language = (Language)a;
+            PlayerPrefs.SetInt("Language", lang);
+            language = (Language)lang;
             List<Translation> translations = new List<Translation>();
             // Only active objects are found, so inactive Translation components keep their old
             // text until their own Start runs.

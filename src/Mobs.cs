@@ -61,22 +61,22 @@ namespace Survival
             RaycastHit hit;
             // Integer Range(3, 5) gives 3 or 4. With a random sign per axis the offset is never
             // zero, for example (+3, -4).
-            float dist1 = UnityEngine.Random.Range(3, 5);
-            float dist2 = UnityEngine.Random.Range(3, 5);
+            float dist_x = UnityEngine.Random.Range(3, 5);
+            float dist_z = UnityEngine.Random.Range(3, 5);
             int a = Random.Range(0, 2);
             int b = Random.Range(0, 2);
             if (a == 1)
             {
-                dist1 *= -1;
+                dist_x *= -1;
             }
             if (b == 1)
             {
-                dist2 *= -1;
+                dist_z *= -1;
             }
 
             // The ray starts 10 above the mob and is 20 long, so the target must lie within 10
             // units up or down.
-            Vector3 mob_p = new Vector3(transform.position.x + dist1, transform.position.y + 10, transform.position.z + dist2);
+            Vector3 mob_p = new Vector3(transform.position.x + dist_x, transform.position.y + 10, transform.position.z + dist_z);
             if (Physics.Raycast(mob_p, Vector3.down, out hit, 20))
             {
                 if (CheckPath(hit.collider.tag))

@@ -23,38 +23,38 @@ namespace Survival
         /// <summary>
         /// The index is not range-checked, so it has to match a slot in merches.
         /// </summary>
-        public void BuyMerch(int a)
+        public void BuyMerch(int index)
         {
             // Items are granted only when RewarderAd returns true.
             if (AdsManager.Instance.RewarderAd())
             {
-                AddPackToInventoryMerch(a);
+                AddPackToInventoryMerch(index);
             }
         }
 
-        public void BuyStarterPack(int a)
+        public void BuyStarterPack(int index)
         {
             if (AdsManager.Instance.RewarderAd())
             {
-                AddPackToInventoryStarterPack(a);
+                AddPackToInventoryStarterPack(index);
             }
         }
 
-        void AddPackToInventoryStarterPack(int a)
+        void AddPackToInventoryStarterPack(int index)
         {
             // Loops over itemType, so a shorter count array throws partway through and leaves part
             // of the pack already added.
-            for (int i = 0; i < starterPacks[a].itemType.Length; i++)
+            for (int i = 0; i < starterPacks[index].itemType.Length; i++)
             {
-                Inventory.Instance.AddItem(starterPacks[a].itemType[i], starterPacks[a].count[i]);
+                Inventory.Instance.AddItem(starterPacks[index].itemType[i], starterPacks[index].count[i]);
             }
         }
 
-        void AddPackToInventoryMerch(int a)
+        void AddPackToInventoryMerch(int index)
         {
-            for (int i = 0; i < merches[a].itemType.Length; i++)
+            for (int i = 0; i < merches[index].itemType.Length; i++)
             {
-                Inventory.Instance.AddItem(merches[a].itemType[i], merches[a].count[i]);
+                Inventory.Instance.AddItem(merches[index].itemType[i], merches[index].count[i]);
             }
         }
     }

@@ -33,7 +33,7 @@ namespace Survival
         /// Progress with a matching action adds to every unfinished sub-goal of that type;
         /// overshoot is kept, e.g. 3 + 5 against 6 stores 8.
         /// </summary>
-        public void SetTaskValue(QuestAction a, float b)
+        public void SetTaskValue(QuestAction action, float value)
         {
             // A completed quest ignores further progress, which is what keeps the reward from
             // being paid twice.
@@ -41,9 +41,9 @@ namespace Survival
             {
                 for (int i = 0; i < taskList.Count; i++)
                 {
-                    if (taskList[i].taskType == a && !taskList[i].isCompleted)
+                    if (taskList[i].taskType == action && !taskList[i].isCompleted)
                     {
-                        taskList[i].current_value += b ;
+                        taskList[i].current_value += value ;
                         if (taskList[i].current_value >= taskList[i].needed_value)
                         {
                             taskList[i].isCompleted = true;
@@ -59,15 +59,15 @@ namespace Survival
         /// </summary>
         void CheckForComplite()
         {
-            bool flag = true;
+            bool allCompleted = true;
             for (int i = 0; i < taskList.Count; i++)
             {
                 if (!taskList[i].isCompleted)
                 {
-                    flag = false;
+                    allCompleted = false;
                 }
             }
-            isCompleted = flag;
+            isCompleted = allCompleted;
             if (isCompleted)
             {
                 RewardPlayer();

@@ -21,13 +21,13 @@ namespace Survival
         /// <summary>
         /// Null is never counted, so actions tagged Null never advance a quest.
         /// </summary>
-        public void SendTask(QuestAction a, float b)
+        public void SendTask(QuestAction action, float value)
         {
-            if (a != QuestAction.Null)
+            if (action != QuestAction.Null)
             {
                 for (int i = 0; i < taskList.Count; i++)
                 {
-                    taskList[i].SetTaskValue(a, b);
+                    taskList[i].SetTaskValue(action, value);
                 }
             }
         }
@@ -37,29 +37,29 @@ namespace Survival
         {
             // Daily and ordinary quests share one list; the dailyTask flag is the only thing that
             // separates them.
-            int a = 0;
+            int count = 0;
             for (int i = 0; i < taskList.Count; i++)
             {
                 if (taskList[i].dailyTask)
                 {
-                    a++;
+                    count++;
                 }
             }
-            return a;
+            return count;
         }
 
         /// <summary>Возвращает кол-во обычных заданий</summary>
         public int GetCountNotDaily()
         {
-            int a = 0;
+            int count = 0;
             for (int i = 0; i < taskList.Count; i++)
             {
                 if (!taskList[i].dailyTask)
                 {
-                    a++;
+                    count++;
                 }
             }
-            return a;
+            return count;
         }
     }
 

@@ -21,10 +21,10 @@ namespace Survival
             SetTranslation(LocalizationManager.Instance.language);
         }
 
-        public void SetTranslation(Language a)
+        public void SetTranslation(Language language)
         {
-            if (translations.Count > (int)a)
-                text.text = translations[(int)a];
+            if (translations.Count > (int)language)
+                text.text = translations[(int)language];
             else
                 text.text = translations[0];
         }

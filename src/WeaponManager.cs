@@ -33,10 +33,10 @@ namespace Survival
 
             // Each go_weap entry needs an IWeapon component; its order sets the weapons index, and
             // entry 0 is the starting weapon.
-            foreach (var add in go_weap)
+            foreach (var go in go_weap)
             {
-                weapons.Add(add.GetComponent<IWeapon>());
-                add.SetActive(false);
+                weapons.Add(go.GetComponent<IWeapon>());
+                go.SetActive(false);
             }
             current_weapon = weapons[0];
             arrow.SetActive(false);
@@ -67,11 +67,11 @@ namespace Survival
         /// <summary>
         /// A positive delay plays the sound later; zero or less plays it immediately.
         /// </summary>
-        public void PlayHit(float a)
+        public void PlayHit(float delay)
         {
-            if (a > 0)
+            if (delay > 0)
             {
-                StartCoroutine(IHit(a));
+                StartCoroutine(IHit(delay));
             }
             else
             {
@@ -79,9 +79,9 @@ namespace Survival
             }
         }
 
-        IEnumerator IHit(float a)
+        IEnumerator IHit(float delay)
         {
-            yield return new WaitForSeconds(a);
+            yield return new WaitForSeconds(delay);
             SHit();
         }
 
@@ -90,11 +90,11 @@ namespace Survival
             aud_hit.Play();
         }
 
-        public void PlayMiss(float a)
+        public void PlayMiss(float delay)
         {
-            if (a > 0)
+            if (delay > 0)
             {
-                StartCoroutine(IMiss(a));
+                StartCoroutine(IMiss(delay));
             }
             else
             {
@@ -102,9 +102,9 @@ namespace Survival
             }
         }
 
-        IEnumerator IMiss(float a)
+        IEnumerator IMiss(float delay)
         {
-            yield return new WaitForSeconds(a);
+            yield return new WaitForSeconds(delay);
             SMiss();
         }
 
@@ -118,7 +118,7 @@ namespace Survival
             aud_build.Play();
         }
 
-        public void SelectWeapon(ItemType a)
+        public void SelectWeapon(ItemType type)
         {
             if (current_weapon != null)
             {
@@ -131,7 +131,7 @@ namespace Survival
                 // cooldown are still reset below.
                 for (int i = 0; i < weapons.Count; i++)
                 {
-                    if (weapons[i].GetItemType() == a)
+                    if (weapons[i].GetItemType() == type)
                     {
                         anim.SetBool("attackState", false);
                         anim.SetBool(current_weapon.GetAnimString(), false);
@@ -140,12 +140,12 @@ namespace Survival
                         anim.SetBool(current_weapon.GetAnimString(), true);
                         // The hammer and bow show what they use up, with a count; other weapons
                         // show their own icon.
-                        if (a == ItemType.TOOL_HUMMER)
+                        if (type == ItemType.TOOL_HUMMER)
                         {
                             GUIManager.Instance.attack_image.sprite = ItemManager.Instance.GetItemInfo(CraftManager.Instance.current_build).sprite;
                             GUIManager.Instance.t_block_count.enabled = true;
                         }
-                        else if (a == ItemType.TOOL_BOW)
+                        else if (type == ItemType.TOOL_BOW)
                         {
                             GUIManager.Instance.attack_image.sprite = ItemManager.Instance.GetItemInfo(ItemType.RES_ARROW).sprite;
                             GUIManager.Instance.t_block_count.enabled = true;
@@ -188,20 +188,20 @@ namespace Survival
             anim.SetBool("attackState", false);
         }
 
-        public void WaterState(bool a)
+        public void WaterState(bool inWater)
         {
-            in_water = a;
+            in_water = inWater;
             if (in_water == true)
             {
                 // The hammer is not restored after swimming; the hand is used instead.
-                ItemType wBWater = current_weapon.GetItemType();
-                if (wBWater == ItemType.TOOL_HUMMER)
+                ItemType held = current_weapon.GetItemType();
+                if (held == ItemType.TOOL_HUMMER)
                 {
                     weaponBeforeWater = ItemType.TOOL_HAND;
                 }
                 else
                 {
-                    weaponBeforeWater = wBWater;
+                    weaponBeforeWater = held;
                 }
                 SelectWeapon(ItemType.TOOL_HAND);
                 StartCoroutine(IInWater());

@@ -26,12 +26,12 @@ namespace Survival
             /// particle is not set here and has to be assigned in the inspector; SmoothW uses
             /// dustSpec.particle.
             /// </summary>
-            public WeatherSpec(float a, float b, float c, Color32 d)
+            public WeatherSpec(float lightingScale, float shadowScale, float fogDistance, Color32 fogColor)
             {
-                lightingScale = a;
-                shadowScale = b;
-                fogDistance = c;
-                fogColor = d;
+                this.lightingScale = lightingScale;
+                this.shadowScale = shadowScale;
+                this.fogDistance = fogDistance;
+                this.fogColor = fogColor;
             }
         }
 

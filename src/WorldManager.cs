@@ -122,13 +122,13 @@ namespace Survival
         void DayTime()
         {
             float v = time.hour;
-            float v2 = time.minute;
+            float minute = time.minute;
 
-            int weight = 15;
+            int degreesPerHour = 15;
 
             // Each hour turns the sun 15 degrees and each minute a quarter degree, so 12:00 gives
             // 90 degrees and 06:00 gives 0.
-            sun.rotation = Quaternion.Euler((v - 12) * weight + 90 + v2 / 4, 0, 0);
+            sun.rotation = Quaternion.Euler((v - 12) * degreesPerHour + 90 + minute / 4, 0, 0);
 
             if (time.hour <= 12)
             {
@@ -185,11 +185,11 @@ namespace Survival
             return time;
         }
 
-        public void SetTime(WorldTime a)
+        public void SetTime(WorldTime newTime)
         {
             // This stores the given object itself, so later ticks change the caller's copy as
             // well.
-            time = a;
+            time = newTime;
             DayTime();
         }
 
@@ -201,38 +201,38 @@ namespace Survival
 
         public WorldData GetWorldData()
         {
-            WorldData a = new WorldData();
+            WorldData data = new WorldData();
 
-            a.minute = time.minute;
-            a.hour = time.hour;
-            a.day = time.day;
+            data.minute = time.minute;
+            data.hour = time.hour;
+            data.day = time.day;
 
-            a.lightScale = weather.lightingScale;
-            a.shadowScale = weather.shadowScale;
+            data.lightScale = weather.lightingScale;
+            data.shadowScale = weather.shadowScale;
 
-            a.fogDistance = RenderSettings.fogEndDistance;
+            data.fogDistance = RenderSettings.fogEndDistance;
 
-            a.weatherType = weather.weatherType;
+            data.weatherType = weather.weatherType;
 
-            a.fogColor = RenderSettings.fogColor;
+            data.fogColor = RenderSettings.fogColor;
 
-            return a;
+            return data;
         }
 
-        public void SetWorldData(WorldData a)
+        public void SetWorldData(WorldData data)
         {
-            time.minute = a.minute;
-            time.hour = a.hour;
-            time.day = a.day;
+            time.minute = data.minute;
+            time.hour = data.hour;
+            time.day = data.day;
 
-            weather.lightingScale = a.lightScale;
-            weather.shadowScale = a.shadowScale;
+            weather.lightingScale = data.lightScale;
+            weather.shadowScale = data.shadowScale;
 
-            weather.weatherType = a.weatherType;
+            weather.weatherType = data.weatherType;
 
-            RenderSettings.fogEndDistance = a.fogDistance;
+            RenderSettings.fogEndDistance = data.fogDistance;
 
-            RenderSettings.fogColor = a.fogColor;
+            RenderSettings.fogColor = data.fogColor;
 
         }
 
@@ -246,9 +246,9 @@ namespace Survival
         public int minute;
         public int day;
 
-        public void ChangeMinute(int a)
+        public void ChangeMinute(int minutes)
         {
-            minute += a;
+            minute += minutes;
 
             if (minute > 59)
             {
@@ -268,30 +268,28 @@ namespace Survival
 
         public string StringTime()
         {
-            string c;
-            string d;
+            string minutes;
+            string hours;
 
             if (minute < 10)
             {
-                c = "0" + minute.ToString();
+                minutes = "0" + minute.ToString();
             }
             else
             {
-                c = minute.ToString();
+                minutes = minute.ToString();
             }
 
             if (hour < 10)
             {
-                d = "0" + hour.ToString();
+                hours = "0" + hour.ToString();
             }
             else
             {
-                d = hour.ToString();
+                hours = hour.ToString();
             }
 
-            string b = d + ":" + c;
-
-            return b;
+            return hours + ":" + minutes;
         }
 
     }
