@@ -86,7 +86,7 @@ namespace Survival
         private void Shoot()
         {
             arrow.SetActive(false);
-            GameObject arrow_obj = Instantiate(arrowPrefab, SpawnPoint.position, SpawnPoint.rotation);
+            Instantiate(arrowPrefab, SpawnPoint.position, SpawnPoint.rotation);
             Inventory.Instance.RemoveItem(ItemType.RES_ARROW, 1);
             // Keeps the count on the shared attack button in step with the arrows left.
             GUIManager.Instance.t_block_count.text = Inventory.Instance.ItemCount(ItemType.RES_ARROW).ToString();

@@ -319,7 +319,6 @@ namespace Survival
 
         void CheckEnemy()
         {
-            float distToEnemy = Vector3.Distance(player.transform.position, currentEnemy.GetGameObject().transform.position);
             // The enemy is dropped once it dies or stops chasing, and the pet returns to walk
             // speed with no stopping distance.
             if (!currentEnemy.IsAlive() || !currentEnemy.IsChase())
